@@ -398,7 +398,7 @@ public class Admin_FrameTop : conn, IRequiresSessionState {
         this.Session["LoginUpwd"] = null;
         this.Session["LoginMemuRight"] = null;
         this.Session["LoginUserName"] = null;
-        clsJavaScript.ShowAndTopRedirect("您已安全退出！", "adminlogin.aspx");
+        clsJavaScript.ShowAndTopRedirect("您已安全退出！", "AdminLogin.aspx");
     }
     
     protected System.Web.Profile.DefaultProfile Profile {
