@@ -1,0 +1,1 @@
+<%@ Control Language="C#" Inherits="admin_Cookie_Cook" %>

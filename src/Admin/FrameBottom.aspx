@@ -1,0 +1,8 @@
+<%@ Page Language="C#" Inherits="Admin_FrameBottom" %>
+<!DOCTYPE html>
+<html>
+<head><meta charset="utf-8" /><title></title></head>
+<body>
+<form id="form1" runat="server"></form>
+</body>
+</html>
