@@ -79,5 +79,54 @@ req $B/Admin/AdminLogin.aspx
 postback $B/Admin/AdminLogin.aspx butCode=换一个
 check "butCode gives the captcha a new src" has 'src="../CheckCode.aspx?Rand='
 
+# The back office after login
+frameset() { req $B/Admin/default.aspx && [ "$status" = 200 ] && has '<frame src="FrameMain.aspx" name="MainMenu" />'; }
+jar=$admin
+check "default.aspx answers the frameset after a login" frameset
+
+req $B/Admin/FrameTop.aspx
+check "the top bar shows the name in red" has '<font color="red">admin</font>'
+check "logout asks for confirmation" has 'onclick="return confirm(&#39;确定退出后台管理系统？\n'
+
+main_frame() {
+    has '欢迎您，admin' && has '<span id="SERVER_PORT">18080</span>' && has "<span id=\"APPL_PHYSICAL_PATH\">$T/site/</span>" &&
+        has '<span id="ServerView"> Linux x86_64) curl</span>'
+}
+req $B/Admin/FrameMain.aspx
+check "the main frame shows the user, the server and the browser" main_frame
+req "$B/Admin/FrameMain.aspx?Err=2"
+check "?Err=2 alerts the no-permission notice" has "alert('您没有权限管理此页面\n如有疑问请与管理员联系！');window.location.href='FrameMain.aspx';"
+req $B/Admin/FrameBottom.aspx
+check "the bottom frame answers its page" [ "$status" = 200 ]
+
+db "INSERT INTO MenuInfo (UId, MenuName, MenuUrl, BackId, showType, proId, IsAdmin, Sort) VALUES
+    (1, 'Site', '', 0, 0, 0, 1, 1), (2, 'Users', 'users.aspx', 1, 0, 0, 1, 1), (3, 'Tree', '', 1, 1, 0, 1, 2),
+    (4, 'Leaf', '', 3, 0, 0, 1, 1), (5, 'EmptyTree', '', 1, 1, 0, 1, 3), (6, 'OnePro', '', 1, 2, 7, 1, 4),
+    (7, 'ProList', '', 1, 3, 7, 1, 5), (8, 'Jobs', '', 1, 5, 7, 1, 6), (9, 'More', 'more.aspx', 0, 0, 0, 1, 2),
+    (10, 'NotAdmin', '', 0, 0, 0, 0, 3), (11, 'EmptyRoot', '', 0, 1, 0, 1, 4);
+    INSERT INTO proInfo (Uid, oneId) VALUES (20, 7), (21, 7);
+    INSERT INTO UserInfo (Uid, Ucode, Upwd, MemuRight, UserName)
+    VALUES (2, 'editor', '5aee9dbd2a188839105073571bee1b1f', ',1,2,', 'editor');"
+menu_rules() {
+    req $B/Admin/FrameLeft.aspx
+    has '<div id="MenuSub_1"  class="MenuSub menusubBtn">' && has '<div id="MenuSub_9" style="display:none" class=' &&
+        has '<a href="users.aspx" target="MainMenu">Users</a>' &&
+        has "onclick=\"fun.MenuShowHide('MenuSub2_3')\">Tree</a><div id=\"MenuSub2_3\" style=\"display:none\"><a href=\"Admin_All.aspx?treeid=4\" target=\"MainMenu\">|--&nbsp;Leaf</a></div>" &&
+        ! has EmptyTree && ! has NotAdmin && ! has EmptyRoot &&
+        has '<a href="product/addproInfo.aspx?oneId=7&IsPro=0&Uid=20&Isdy=1" target="MainMenu">OnePro</a>' &&
+        has '<a href="product/proInfoList.aspx?oneId=7&IsPro=0" target="MainMenu">ProList</a>' &&
+        has '<a href="product/proInfoList.aspx?oneId=7&IsPro=0&IsJob=1" target="MainMenu">Jobs</a>' || return 1
+    login editor editor
+    req $B/Admin/FrameLeft.aspx
+    has '>Site</div>' && has '>Users</a>' && ! has Tree && ! has OnePro && ! has More
+}
+check "the left menu follows MenuInfo and the user's rights" menu_rules
+
+jar=$admin
+req $B/Admin/FrameTop.aspx
+postback $B/Admin/FrameTop.aspx btnLogout=退出
+check "logout alerts and sends the top window to the login" has "alert('您已安全退出！');top.location.href='AdminLogin.aspx';"
+check "after logout default.aspx goes back to the login" sent_to_login
+
 echo "$passed passed, $failed failed"
 [ "$failed" = 0 ]
