@@ -49,7 +49,7 @@ login() {
 }
 sent_to_login() { req $B/Admin/default.aspx && [ "$status" = 302 ] && [ "$location" = "/Admin/AdminLogin.aspx?Yz=1" ]; }
 
-for i in $(seq 60); do curl -s -o /dev/null -m 60 $B/Admin/FrameBottom.aspx && break; sleep 1; done
+for i in $(seq 60); do curl -sf -o /dev/null -m 60 $B/Admin/FrameBottom.aspx && break; sleep 1; done
 
 # The login
 req $B/CheckCode.aspx -o "$T/code.png"
