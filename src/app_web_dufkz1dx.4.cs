@@ -233,7 +233,7 @@ public class Admin_AdminLogin : conn, IRequiresSessionState {
             clsJavaScript.Show("请输入密码!");
             return;
         }
-        if ((code1.Value.ToLower() != cookie.CkeSession["Code"].ToLower())) {
+        if (((cookie.CkeSession["Code"] == null) || (code1.Value.ToLower() != cookie.CkeSession["Code"].ToLower()))) {
             clsJavaScript.Show("验证码输入错误，请重新输入!");
             return;
         }

@@ -60,6 +60,10 @@ login "" admin
 check "an empty user name is refused" refused "请输入用户名!"
 login admin admin WRONG
 check "a wrong captcha is refused" refused "验证码输入错误，请重新输入!"
+jar=$T/lapsed.jar
+req $B/Admin/AdminLogin.aspx
+postback $B/Admin/AdminLogin.aspx txtUserName=admin txtPassword=admin code1=abcd btnLogin=登录
+check "a login whose session holds no captcha (it lapsed) is refused" refused "验证码输入错误，请重新输入!"
 login admin wrong
 check "a wrong password is refused" refused "用户名或者密码错误！"
 
