@@ -365,11 +365,9 @@ public class Admin_FrameMain : conn, IRequiresSessionState {
             this.SERVER_NAME.Text = Request.ServerVariables["SERVER_NAME"];
             this.SERVER_PORT.Text = Request.ServerVariables["SERVER_PORT"];
             this.APPL_PHYSICAL_PATH.Text = Request.ServerVariables["APPL_PHYSICAL_PATH"];
-            char[] ch = new char[1];
-            ch[0] = ';';
-            string str = Request.ServerVariables["HTTP_USER_AGENT"].ToString();
-            string[] parts = str.Split(ch);
-            this.ServerView.Text = ((parts.Length > 1) ? parts[1] : str);
+            string userAgent = Request.ServerVariables["HTTP_USER_AGENT"];
+            string[] parts = userAgent.Split(';');
+            this.ServerView.Text = ((parts.Length > 1) ? parts[1] : userAgent);
         }
     }
 }
