@@ -11,7 +11,7 @@ public class CheckCode : System.Web.UI.Page, IRequiresSessionState {
         string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
         Random ran = new Random();
         string code = "";
-        for (int i = 0; (i < 4); i = (i + 1)) {
+        for (int i = 0; i < 4; i++) {
             code = (code + chars[ran.Next(chars.Length)]);
         }
         this.Session["Code"] = code;

@@ -52,7 +52,7 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
             return;
         }
         string noneDislay = "";
-        for (int i = 0; (i < dtb.Rows.Count); i = (i + 1)) {
+        for (int i = 0; i < dtb.Rows.Count; i++) {
             if (((menuright == "*") 
                         || (menuright.IndexOf((("," + dtb.Rows[i]["Uid"].ToString()) + ",")) > -1))) {
                 string showType = dtb.Rows[i]["showType"].ToString();
@@ -95,7 +95,7 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
         }
         System.Text.StringBuilder menu = new System.Text.StringBuilder("");
         string noneDislay = "";
-        for (int i = 0; (i < dtb.Rows.Count); i = (i + 1)) {
+        for (int i = 0; i < dtb.Rows.Count; i++) {
             if (((menuright == "*") 
                         || (menuright.IndexOf((("," + dtb.Rows[i]["Uid"].ToString()) + ",")) > -1))) {
                 string showType = dtb.Rows[i]["showType"].ToString();
@@ -156,7 +156,7 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
         }
         System.Text.StringBuilder menu = new System.Text.StringBuilder("");
         string noneDislay = "";
-        for (int i = 0; (i < dtb.Rows.Count); i = (i + 1)) {
+        for (int i = 0; i < dtb.Rows.Count; i++) {
             if (((menuright == "*") 
                         || (menuright.IndexOf((("," + dtb.Rows[i]["Uid"].ToString()) + ",")) > -1))) {
                 string MenuUrl = dtb.Rows[i]["MenuUrl"].ToString();

@@ -28,7 +28,7 @@ namespace jalteMexBL {
             using (SqliteConnection connection = new SqliteConnection(ConnectionString)) {
                 connection.Open();
                 SqliteCommand command = new SqliteCommand(sql, connection);
-                for (int i = 0; (i < values.Length); i = (i + 1)) {
+                for (int i = 0; i < values.Length; i++) {
                     command.Parameters.AddWithValue(("@p" + i), values[i]);
                 }
                 command.ExecuteNonQuery();
