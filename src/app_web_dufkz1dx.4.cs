@@ -117,8 +117,7 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
                     else {
                         string MenuUrl = dtb.Rows[i]["MenuUrl"].ToString();
                         if ((MenuUrl == "")) {
-                            string showType2 = dtb.Rows[i]["showType"].ToString();
-                            if ((showType2 == "2")) {
+                            if ((showType == "2")) {
                                 string wh3 = (" WHERE oneId=" + dtb.Rows[i]["proId"].ToString());
                                 System.Data.DataTable dtb2 = BLproInfo.getDtb("GetPRoOne", wh3, "Uid");
                                 if (((dtb2 != null) 
@@ -128,10 +127,10 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
                                                     + (dtb2.Rows[0][0].ToString() + "&Isdy=1")));
                                 }
                             }
-                            if ((showType2 == "3")) {
+                            if ((showType == "3")) {
                                 MenuUrl = (("product/proInfoList.aspx?oneId=" + dtb.Rows[i]["proId"].ToString()) + "&IsPro=0");
                             }
-                            if ((showType2 == "5")) {
+                            if ((showType == "5")) {
                                 MenuUrl = (("product/proInfoList.aspx?oneId=" + dtb.Rows[i]["proId"].ToString()) + "&IsPro=0&IsJob=1");
                             }
                         }
