@@ -77,7 +77,7 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
                                     + GetChild(dtb.Rows[i]["Uid"].ToString())) 
                                     + "</div>"));
                     menu.Append("</div>");
-                    noneDislay = ("style=\"display:none\"" + "");
+                    noneDislay = "style=\"display:none\"";
                 }
             }
         }
@@ -94,7 +94,7 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
             return "";
         }
         System.Text.StringBuilder menu = new System.Text.StringBuilder("");
-        string noneDislay = "";
+        string prefix = "";
         for (int i = 0; i < dtb.Rows.Count; i++) {
             if (((menuright == "*") 
                         || (menuright.IndexOf((("," + dtb.Rows[i]["Uid"].ToString()) + ",")) > -1))) {
@@ -108,7 +108,7 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
                     if ((showType == "1")) {
                         menu.Append(((("<a href=\"#\" class=\"level1\" onclick=\"fun.MenuShowHide(\'MenuSub2_" 
                                         + (dtb.Rows[i]["Uid"].ToString() + "\')\">")) 
-                                        + (noneDislay + (dtb.Rows[i]["MenuName"].ToString() + "</a>")))));
+                                        + (prefix + (dtb.Rows[i]["MenuName"].ToString() + "</a>")))));
                         menu.Append((("<div id=\"MenuSub2_" + dtb.Rows[i]["Uid"].ToString()) 
                                         + "\" style=\"display:none\">"));
                         menu.Append(this.GetChild2(dtb.Rows[i]["Uid"].ToString()));
@@ -136,7 +136,7 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
                         }
                         menu.Append((("<a href=\"" + MenuUrl) 
                                         + ("\" target=\"MainMenu\">" 
-                                        + (noneDislay + (dtb.Rows[i]["MenuName"].ToString() + "</a>")))));
+                                        + (prefix + (dtb.Rows[i]["MenuName"].ToString() + "</a>")))));
                     }
                 }
             }
@@ -154,16 +154,16 @@ public class Admin_FrameLeft : conn, IRequiresSessionState {
             return "";
         }
         System.Text.StringBuilder menu = new System.Text.StringBuilder("");
-        string noneDislay = "";
+        string prefix = "";
         for (int i = 0; i < dtb.Rows.Count; i++) {
             if (((menuright == "*") 
                         || (menuright.IndexOf((("," + dtb.Rows[i]["Uid"].ToString()) + ",")) > -1))) {
                 string MenuUrl = dtb.Rows[i]["MenuUrl"].ToString();
                 MenuUrl = ((MenuUrl == "") ? ("Admin_All.aspx?treeid=" + dtb.Rows[i]["Uid"].ToString()) : MenuUrl);
-                noneDislay = ("|--&nbsp;" + "");
+                prefix = "|--&nbsp;";
                 menu.Append((("<a href=\"" + MenuUrl) 
                                 + ("\" target=\"MainMenu\">" 
-                                + (noneDislay + (dtb.Rows[i]["MenuName"].ToString() + "</a>")))));
+                                + (prefix + (dtb.Rows[i]["MenuName"].ToString() + "</a>")))));
             }
         }
         return menu.ToString();
