@@ -240,7 +240,7 @@ public class Admin_AdminLogin : conn, IRequiresSessionState {
         string where = (" WHERE Ucode=\'" 
                     + (txtUserName.Text.Replace("\'", "\'\'") + "\' AND Upwd=\'" 
                     + (clsCommon.strMd5(txtPassword.Text) + "\'")));
-        System.Data.DataTable dtb = BLUserInfo.getDtb("dsfijse", where, "Uid,MemuRight,UserName");
+        System.Data.DataTable dtb = BLUserInfo.getDtb("GetLoginTn", where, "Uid,MemuRight,UserName");
         if ((dtb == null)) {
             return;
         }
