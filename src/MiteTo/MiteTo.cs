@@ -15,7 +15,7 @@ namespace MiteTo {
             public string this[string key] {
                 get {
                     object value = HttpContext.Current.Session[key];
-                    return ((value == null) ? null : value.ToString());
+                    return (value == null) ? null : value.ToString();
                 }
             }
         }
@@ -28,29 +28,29 @@ namespace MiteTo {
         }
         
         public static string CountTable(string name, string table, string where, string field) {
-            return SqlHelper.GetTable(name, ("SELECT COUNT(" + field + ") FROM " + table + where)).Rows[0][0].ToString();
+            return SqlHelper.GetTable(name, "SELECT COUNT(" + field + ") FROM " + table + where).Rows[0][0].ToString();
         }
     }
     
     public static class clsJavaScript {
         private static void Write(string script) {
-            HttpContext.Current.Response.Write(("<script type=\"text/javascript\">" + script + "</script>"));
+            HttpContext.Current.Response.Write("<script type=\"text/javascript\">" + script + "</script>");
         }
         
         public static void Show(string msg) {
-            Write(("alert('" + msg + "');"));
+            Write("alert('" + msg + "');");
         }
         
         public static void ShowAndRedirect(string msg, string url) {
-            Write(("alert('" + msg + "');window.location.href='" + url + "';"));
+            Write("alert('" + msg + "');window.location.href='" + url + "';");
         }
         
         public static void ShowAndTopRedirect(string msg, string url) {
-            Write(("alert('" + msg + "');top.location.href='" + url + "';"));
+            Write("alert('" + msg + "');top.location.href='" + url + "';");
         }
         
         public static void ShowConfirm(WebControl button, string msg) {
-            button.Attributes.Add("onclick", ("return confirm('" + msg + "');"));
+            button.Attributes.Add("onclick", "return confirm('" + msg + "');");
         }
     }
 }

@@ -29,7 +29,7 @@ namespace jalteMexBL {
                 connection.Open();
                 SqliteCommand command = new SqliteCommand(sql, connection);
                 for (int i = 0; i < values.Length; i++) {
-                    command.Parameters.AddWithValue(("@p" + i), values[i]);
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
                 }
                 command.ExecuteNonQuery();
             }
@@ -38,19 +38,19 @@ namespace jalteMexBL {
     
     public class BLMenuInfo {
         public static DataTable getDtb(string name, string where, string fields) {
-            return SqlHelper.GetTable(name, ("SELECT " + fields + " FROM MenuInfo" + where));
+            return SqlHelper.GetTable(name, "SELECT " + fields + " FROM MenuInfo" + where);
         }
     }
     
     public class BLproInfo {
         public static DataTable getDtb(string name, string where, string fields) {
-            return SqlHelper.GetTable(name, ("SELECT " + fields + " FROM proInfo" + where));
+            return SqlHelper.GetTable(name, "SELECT " + fields + " FROM proInfo" + where);
         }
     }
     
     public class BLUserInfo {
         public static DataTable getDtb(string name, string where, string fields) {
-            return SqlHelper.GetTable(name, ("SELECT " + fields + " FROM UserInfo" + where));
+            return SqlHelper.GetTable(name, "SELECT " + fields + " FROM UserInfo" + where);
         }
     }
     

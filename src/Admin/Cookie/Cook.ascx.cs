@@ -8,9 +8,9 @@ public class admin_Cookie_Cook : System.Web.UI.UserControl {
     private clsCookie cookie = new clsCookie();
     
     protected void Page_Load(object sender, System.EventArgs e) {
-        string where = (" WHERE Uid='" + this.cookie.CkeSession["LoginUid"] + "' AND Upwd='" + this.cookie.CkeSession["LoginUpwd"] + "'");
+        string where = " WHERE Uid='" + this.cookie.CkeSession["LoginUid"] + "' AND Upwd='" + this.cookie.CkeSession["LoginUpwd"] + "'";
         System.Data.DataTable dtb = BLUserInfo.getDtb("CheckLoginTn", where, "Uid");
-        if (((dtb == null) || (dtb.Rows.Count == 0))) {
+        if (dtb == null || dtb.Rows.Count == 0) {
             this.Response.Redirect("AdminLogin.aspx?Yz=1");
         }
     }
